@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using SecureTypeForUnity;
 using Xunit;
 
 namespace SecureTypeForUnity.Tests

@@ -1,4 +1,3 @@
-using SecureTypeForUnity;
 using Xunit;
 
 namespace SecureTypeForUnity.Tests

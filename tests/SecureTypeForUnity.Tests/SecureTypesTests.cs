@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using SecureTypeForUnity;
 using Xunit;
 
 // The nodes decrypt into shared static buffers and the hack event is static, so test classes
@@ -93,7 +92,7 @@ namespace SecureTypeForUnity.Tests
                 SecureInt i = 5432;
                 SecureFloat f = -12.75f;
                 SecureBool b = true;
-                int untouched = i + (int)(float)f + (b ? 1 : 0);
+                Assert.True(i == 5432 && f == -12.75f && b);
                 Assert.Equal(0, raised);
 
                 StoredBytes(i)[0] ^= 0x01;
