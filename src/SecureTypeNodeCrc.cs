@@ -110,7 +110,7 @@ namespace SecureTypeForUnity
 
         /// <summary>
         /// Each entry is a shared output buffer indexed by payload size; only sizes 1, 2, 4, 8 and
-        /// 16 exist. Any other size yields null or is out of range.
+        /// 16 exist. Any other size gets a fresh buffer.
         /// </summary>
         static byte[][] static_out_bf = 
         {
@@ -140,8 +140,8 @@ namespace SecureTypeForUnity
         public System.Object Decrypt()
         {
             // The returned buffer is shared and overwritten by the next decrypt of the same size,
-            // so it must be converted before another call.
-            return ByteArrayToObject(DecryptData());
+            // so it is converted under the same lock that fills it.
+            lock (static_out_bf) return ByteArrayToObject(DecryptData());
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace SecureTypeForUnity
         /// <returns>解密后的原始bool类型数据</returns>
         public bool DecryptBool()
         {
-            return BitConverter.ToBoolean(DecryptData(), 0);
+            lock (static_out_bf) return BitConverter.ToBoolean(DecryptData(), 0);
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace SecureTypeForUnity
         /// <returns>解密后的原始float类型数据</returns>
         public float DecryptFloat()
         {
-            return BitConverter.ToSingle(DecryptData(), 0);
+            lock (static_out_bf) return BitConverter.ToSingle(DecryptData(), 0);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace SecureTypeForUnity
         /// <returns>解密后的原始int类型数据</returns>
         public int DecryptInt()
         {
-            return BitConverter.ToInt32(DecryptData(), 0);
+            lock (static_out_bf) return BitConverter.ToInt32(DecryptData(), 0);
         }
 
         /// <summary>
@@ -180,11 +180,11 @@ namespace SecureTypeForUnity
             // The payload size excludes the checksum tail, so a 4-byte int gives datasize 4.
             int datasize = Data.Length - kCRCVerifyingKeySize;
             byte[] buffer;
-            // The lock guards the shared buffer while it is filled. The caller still reads it
-            // after the lock is released.
+            // The lock guards the shared buffer while it is filled. The callers hold it too until
+            // they have converted the buffer.
             lock (static_out_bf)
             {
-                buffer = static_out_bf[datasize];
+                buffer = (datasize < static_out_bf.Length ? static_out_bf[datasize] : null) ?? new byte[datasize];
                 for (int i = 0, j = datasize - 1; i < datasize; ++i, --j)
                 {
                     // This undoes Encrypt: the keys swap roles and the reversal is applied again.

@@ -97,9 +97,9 @@ namespace SecureTypeForUnity
         /// <returns>结构类型</returns>
         Type castTypeToEnum()
         {
-            // types_numbering keeps the value -1 until ObjectToByteArray has matched the type;
-            // before then this index is out of range.
-            return built_in_type_Arrr[types_numbering];
+            // types_numbering stays -1 for a type outside the built-in list, which is found by its
+            // stored name instead.
+            return types_numbering < 0 ? Type.GetType(object_type_name) : built_in_type_Arrr[types_numbering];
         }
 
         /// <summary>
@@ -110,9 +110,9 @@ namespace SecureTypeForUnity
         protected override System.Object ByteArrayToObject(byte[] bytarr)
         {
             //类型识别具有优先权，如果是基础类型则返回其类型
-            object value = type_proc_BTO[types_numbering].Invoke(bytarr);
-            // Only decimal's converter returns null, so that type alone takes the marshalling
-            // path.
+            object value = types_numbering < 0 ? null : type_proc_BTO[types_numbering].Invoke(bytarr);
+            // decimal's converter returns null, so it takes the marshalling path together with
+            // every type outside the built-in list.
             if (value == null)//blittable type
             {
                 int size = object_size;
@@ -138,6 +138,12 @@ namespace SecureTypeForUnity
         protected int object_size;
 
         /// <summary>
+        /// 存储内建类型之外的对象类型的名称
+        /// </summary>
+        [SerializeField, HideInInspector]
+        protected string object_type_name;
+
+        /// <summary>
         /// 从任意类型的数据转换成byte[]
         /// </summary>
         /// <param name="obj">需要转换的数据</param>
@@ -145,10 +151,10 @@ namespace SecureTypeForUnity
         protected override byte[] ObjectToByteArray(System.Object obj)
         {
             // support all blittable built-in types that BitConverter supports since .NET 4.0
+            types_numbering = -1;
             for (int i = 0; i < built_in_type_Arrr.Length; i++)
             {
-                // The first matching type wins. If nothing matches, the previous index is reused,
-                // or -1 on the first call.
+                // The first matching type wins. If nothing matches, the index stays -1.
                 if (built_in_type_Arrr[i].Equals(obj.GetType()))
                 {
                     types_numbering = i;
@@ -157,11 +163,12 @@ namespace SecureTypeForUnity
 
             // byte and sbyte are widened to short, so they take 2 bytes and match a buffer size in
             // the static table.
-            byte[] dataBytes = type_proc_OTB[types_numbering].Invoke(obj);
+            byte[] dataBytes = types_numbering < 0 ? null : type_proc_OTB[types_numbering].Invoke(obj);
             if (dataBytes == null) // support all blittable types anyway
             {
                 // object_size is serialized so that ByteArrayToObject can check the length later.
                 object_size = Marshal.SizeOf(obj);
+                object_type_name = obj.GetType().AssemblyQualifiedName;
                 dataBytes = new byte[object_size];
                 GCHandle pinPointer = GCHandle.Alloc(dataBytes, GCHandleType.Pinned);
                 // fDeleteOld is false because the target is a fresh array with no old structure to

@@ -25,5 +25,19 @@ namespace SecureTypeForUnity.Tests
             SecureTypesTests.StoredBytes(node)[0] ^= 0x01;
             Assert.True(node.CheckHack());
         }
+
+        struct Position { public float X, Y, Z; }
+
+        [Fact]
+        public void EncryptDecrypt_RoundTripsStructOutsideBuiltInList_AfterBuiltInValue()
+        {
+            var node = new SecureTypeNodeCrcDefault();
+            node.Encrypt(7);
+            var position = new Position { X = 1.5f, Y = -2f, Z = 300.25f };
+            node.Encrypt(position);
+
+            Assert.Equal(position, node.Decrypt());
+            Assert.False(node.CheckHack());
+        }
     }
 }

@@ -3,8 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Xunit;
 
-// The nodes decrypt into shared static buffers and the hack event is static, so test classes
-// must not run side by side.
+// The hack event is static, so test classes must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SecureTypeForUnity.Tests
