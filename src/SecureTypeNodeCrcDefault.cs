@@ -27,7 +27,7 @@ namespace SecureTypeForUnity
         /// <summary>
         /// 存放预定义的结构体类型
         /// </summary>
-        static System.Type[] built_in_type_Arrr = 
+        static System.Type[] built_in_types = 
         {
 	        typeof(bool),
 	        typeof(byte),
@@ -95,11 +95,11 @@ namespace SecureTypeForUnity
         /// 根据存储的类型编号返回相应的内建类型
         /// </summary>
         /// <returns>结构类型</returns>
-        Type castTypeToEnum()
+        Type castNumberingToType()
         {
             // types_numbering stays -1 for a type outside the built-in list, which is found by its
             // stored name instead.
-            return types_numbering < 0 ? Type.GetType(object_type_name) : built_in_type_Arrr[types_numbering];
+            return types_numbering < 0 ? Type.GetType(object_type_name) : built_in_types[types_numbering];
         }
 
         /// <summary>
@@ -123,9 +123,9 @@ namespace SecureTypeForUnity
                     return null;
                 }
                 // The array is pinned so the GC cannot move it while its address is in use.
-                GCHandle handle2 = GCHandle.Alloc(bytarr, GCHandleType.Pinned);
-                value = Marshal.PtrToStructure(handle2.AddrOfPinnedObject(), castTypeToEnum());
-                handle2.Free();
+                GCHandle pinHandle = GCHandle.Alloc(bytarr, GCHandleType.Pinned);
+                value = Marshal.PtrToStructure(pinHandle.AddrOfPinnedObject(), castNumberingToType());
+                pinHandle.Free();
             }
 
             return value;
@@ -152,10 +152,10 @@ namespace SecureTypeForUnity
         {
             // support all blittable built-in types that BitConverter supports since .NET 4.0
             types_numbering = -1;
-            for (int i = 0; i < built_in_type_Arrr.Length; i++)
+            for (int i = 0; i < built_in_types.Length; i++)
             {
                 // The first matching type wins. If nothing matches, the index stays -1.
-                if (built_in_type_Arrr[i].Equals(obj.GetType()))
+                if (built_in_types[i].Equals(obj.GetType()))
                 {
                     types_numbering = i;
                 }
@@ -170,11 +170,11 @@ namespace SecureTypeForUnity
                 object_size = Marshal.SizeOf(obj);
                 object_type_name = obj.GetType().AssemblyQualifiedName;
                 dataBytes = new byte[object_size];
-                GCHandle pinPointer = GCHandle.Alloc(dataBytes, GCHandleType.Pinned);
+                GCHandle pinHandle = GCHandle.Alloc(dataBytes, GCHandleType.Pinned);
                 // fDeleteOld is false because the target is a fresh array with no old structure to
                 // release.
-                Marshal.StructureToPtr(obj, pinPointer.AddrOfPinnedObject(), false);
-                pinPointer.Free();
+                Marshal.StructureToPtr(obj, pinHandle.AddrOfPinnedObject(), false);
+                pinHandle.Free();
             }
             return dataBytes;
         }
