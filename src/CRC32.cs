@@ -30,7 +30,7 @@ namespace SecureTypeForUnity
         {
             // Each entry is the CRC of one byte value placed in the top 8 bits, so update can fold
             // a whole byte per step.
-            for (int i = 0; i < 256; i++)
+            for (int i = 0; i < m_secureCRCtable.Length; i++)
             {
                 //左移24位.
                 uint ul_i = (uint)(i << 24);
@@ -41,7 +41,7 @@ namespace SecureTypeForUnity
                 {
                     //如果最高位不为0，则左移一位后与多项式异或，否则只左移一位
                     if ((ul_i & 0x80000000) != 0)
-                        ul_i = (uint)((ul_i << 1) ^ 0x04c11db7);
+                        ul_i = (ul_i << 1) ^ 0x04c11db7;
                     else
                         ul_i <<= 1;
                 }
@@ -71,7 +71,7 @@ namespace SecureTypeForUnity
             for (int j = 0; j < data_blk_size; j++)
             {
                 //对data_blk_ptr[j]，移位得到i，用crc_accum与i校验
-                i = (int)(((uint)crc_accum >> 24) ^ data_blk_ptr[j]) & 0xff;
+                i = (int)((crc_accum >> 24) ^ data_blk_ptr[j]) & 0xff;
                 // The register shifts out its top byte and folds in the table entry. Bytes past
                 // data_blk_size are never read, so the size must not exceed the buffer length.
                 crc_accum = (crc_accum << 8) ^ m_secureCRCtable[i];

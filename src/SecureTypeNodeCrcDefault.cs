@@ -50,7 +50,7 @@ namespace SecureTypeForUnity
         static TypeProcessorBTO[] type_proc_BTO = 
         new[]{
             new TypeProcessorBTO((byte[] value) => { return BitConverter.ToBoolean(value, 0); }),
-            new TypeProcessorBTO((byte[] value) => { return (byte)(value[0]); }),
+            new TypeProcessorBTO((byte[] value) => { return value[0]; }),
             new TypeProcessorBTO((byte[] value) => { return BitConverter.ToChar(value, 0); }),
             new TypeProcessorBTO((byte[] value) => { return null; }),
             new TypeProcessorBTO((byte[] value) => { return BitConverter.ToDouble(value, 0); }),
@@ -115,10 +115,9 @@ namespace SecureTypeForUnity
             // every type outside the built-in list.
             if (value == null)//blittable type
             {
-                int size = object_size;
                 // The buffer must hold the whole structure before it is marshalled, otherwise
                 // PtrToStructure would read past the end.
-                if (size > bytarr.Length)
+                if (object_size > bytarr.Length)
                 {
                     return null;
                 }
